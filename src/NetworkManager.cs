@@ -23,6 +23,7 @@ public class NetworkManager : MonoBehaviour, INetworkClient
 		RETRY,
 		ERROR,
 		MAINTENANCE,
+		END,
 	}
 	
 	//通信中アニメーションのプレハブ
@@ -260,7 +261,7 @@ public class NetworkManager : MonoBehaviour, INetworkClient
 								//ReadCRCDataによってクライアントにデータを渡し、引数はチェック用
 								if (ReadCRCData(crcData, requestCommand, client)) {
 									if (din.ReadInt() == (int)ResponseCommand.E.RE_SESSION_MANAGE_RESPONSE) {
-										_state = State.IDLE;
+										_state = State.END;
 									} else {
 										_state = State.RETRY;
 										Debug.LogError("tarmination code error");
