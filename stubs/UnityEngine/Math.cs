@@ -1,0 +1,137 @@
+// Stands in for Unity (UnityEngine): the value types and Mathf that the game's scripts use.
+using System;
+using System.Globalization;
+
+namespace UnityEngine
+{
+	public struct Color
+	{
+		public float r, g, b, a;
+
+		public Color(float r, float g, float b, float a = 1.0f)
+		{
+			this.r = r;
+			this.g = g;
+			this.b = b;
+			this.a = a;
+		}
+
+		public static Color white { get {return new Color(1.0f, 1.0f, 1.0f);} }
+		public static Color black { get {return new Color(0.0f, 0.0f, 0.0f);} }
+		public static Color gray { get {return new Color(0.5f, 0.5f, 0.5f);} }
+		public static Color clear { get {return new Color(0.0f, 0.0f, 0.0f, 0.0f);} }
+
+		public override string ToString()
+		{
+			return string.Format(CultureInfo.InvariantCulture, "RGBA({0:F3}, {1:F3}, {2:F3}, {3:F3})", r, g, b, a);
+		}
+	}
+
+	public struct Vector2
+	{
+		public float x, y;
+
+		public Vector2(float x, float y)
+		{
+			this.x = x;
+			this.y = y;
+		}
+	}
+
+	public struct Vector3
+	{
+		public float x, y, z;
+
+		public Vector3(float x, float y, float z)
+		{
+			this.x = x;
+			this.y = y;
+			this.z = z;
+		}
+
+		public static Vector3 zero { get {return new Vector3(0.0f, 0.0f, 0.0f);} }
+		public static Vector3 one { get {return new Vector3(1.0f, 1.0f, 1.0f);} }
+
+		public static Vector3 operator +(Vector3 a, Vector3 b)
+		{
+			return new Vector3(a.x + b.x, a.y + b.y, a.z + b.z);
+		}
+
+		public static Vector3 operator -(Vector3 a, Vector3 b)
+		{
+			return new Vector3(a.x - b.x, a.y - b.y, a.z - b.z);
+		}
+
+		public static Vector3 operator *(Vector3 a, float d)
+		{
+			return new Vector3(a.x * d, a.y * d, a.z * d);
+		}
+
+		public static Vector3 operator /(Vector3 a, float d)
+		{
+			return new Vector3(a.x / d, a.y / d, a.z / d);
+		}
+	}
+
+	public struct Ray
+	{
+		public Vector3 origin, direction;
+
+		public Ray(Vector3 origin, Vector3 direction)
+		{
+			this.origin = origin;
+			this.direction = direction;
+		}
+	}
+
+	public struct RaycastHit
+	{
+		public Collider collider;
+	}
+
+	public struct Rect
+	{
+		public float x, y, width, height;
+
+		public Rect(float x, float y, float width, float height)
+		{
+			this.x = x;
+			this.y = y;
+			this.width = width;
+			this.height = height;
+		}
+	}
+
+	public static class Mathf
+	{
+		public static float Max(float a, float b)
+		{
+			return Math.Max(a, b);
+		}
+
+		public static float Min(float a, float b)
+		{
+			return Math.Min(a, b);
+		}
+
+		public static float Abs(float f)
+		{
+			return Math.Abs(f);
+		}
+
+		public static float Clamp(float value, float min, float max)
+		{
+			return value < min ? min : value > max ? max : value;
+		}
+
+		public static float Clamp01(float value)
+		{
+			return Clamp(value, 0.0f, 1.0f);
+		}
+
+		public static float Lerp(float a, float b, float t)
+		{
+			return a + (b - a) * Clamp01(t);
+		}
+	}
+}
