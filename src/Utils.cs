@@ -134,7 +134,7 @@ public static class Utils
 		{
 			File.WriteAllBytes(GetDataPath(create) + "/" + name, bytes);
 		}
-		catch(IOException)
+		catch(System.Exception)
 		{
 			return false;
 		}

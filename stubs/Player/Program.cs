@@ -8,7 +8,7 @@ using System.Diagnostics;
 using System.Threading;
 using UnityEngine;
 
-static class Program
+public static class Program
 {
 	//1フレームの長さ(ms)
 	private const int FRAME_MS = 33;
@@ -44,7 +44,7 @@ static class Program
 	/// <summary>
 	/// 最初のシーンのオブジェクトを作る
 	/// </summary>
-	private static void CreateScene(string[] args)
+	public static void CreateScene(string[] args)
 	{
 		Transform layers = new GameObject("Layers").transform;
 		for (int i = 1; i <= 15; i++) {
@@ -122,7 +122,7 @@ static class Program
 	/// <summary>
 	/// コマンドを1つ実行する
 	/// </summary>
-	private static void Run(string command)
+	public static void Run(string command)
 	{
 		string[] words = command.Split(' ', 2, StringSplitOptions.RemoveEmptyEntries);
 		if (words.Length == 0) {
