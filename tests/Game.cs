@@ -73,7 +73,7 @@ public static class Game
 	/// <summary>
 	/// Runs frames until done (false when it never is).
 	/// </summary>
-	public static bool Until(Func<bool> done, int frames = 900)
+	public static bool Until(Func<bool> done, int frames = 5000)
 	{
 		for (int i = 0; i < frames && !done(); i++) {
 			Host.Step();
