@@ -225,6 +225,7 @@ public class TitleScene : AbstractScene
 		
 		// ゲームフィートボタン
 		ButtonObject _gamefeatButton = Utils.InstantiatePrefabComponent<ButtonObject>("TitleScene/GameFeatButton", "Layers/Layer5");
+		StackAutoRelease(_gamefeatButton);
 		
 		// The info is split on commas. Only a first field of "0" loads the image from the second
 		// field and adds the promotion buttons. Any other value still shows a button, but with no
@@ -258,7 +259,6 @@ public class TitleScene : AbstractScene
 		_gamefeatButton.RegisterEventHandler(new ButtonObject.EventHandler(ButtonEventHandler));
 		_gamefeatButton.transform.Translate(GAME_FEAT_BUTTON_POSITION_X, GAME_FEAT_BUTTON_POSITION_Y, 0.0f);
 		_gamefeatButton.gameObject.SetActive (true);
-		StackAutoRelease(_gamefeatButton);
 		yield break;
 	}
 
