@@ -40,14 +40,18 @@ public static class GameServer
 		listener.Start();
 		Console.WriteLine("GameServer: port " + args[0] + ", files " + filesDir + (maintenance == null ? "" : ", maintenance"));
 		while (true) {
+			//リクエストの無い接続(待ち受けの確認)は出力しない
+			log = null;
 			using (TcpClient client = listener.AcceptTcpClient()) {
 				try {
 					Serve(client.GetStream());
 				} catch (Exception e) {
-					log += " failed: " + e.Message;
+					log = log == null ? null : log + " failed: " + e.Message;
 				}
 			}
-			Console.WriteLine(log);
+			if (log != null) {
+				Console.WriteLine(log);
+			}
 		}
 	}
 
