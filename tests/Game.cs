@@ -48,13 +48,16 @@ public static class Game
 	}
 
 	/// <summary>
-	/// The files that start-up downloads, as if it had.
+	/// The files that start-up downloads, as if it had, and the saved game data when given.
 	/// </summary>
-	public static string StartWithFiles(AbstractScene scene)
+	public static string StartWithFiles(AbstractScene scene, string gameData = null)
 	{
 		string data = Directory.CreateTempSubdirectory("game").FullName;
 		foreach (string file in Directory.GetFiles(Path.Combine(AppContext.BaseDirectory, "files"))) {
 			File.Copy(file, Path.Combine(data, Path.GetFileName(file)));
+		}
+		if (gameData != null) {
+			File.WriteAllText(Path.Combine(data, "gamedata.xml"), gameData);
 		}
 		return Start(data, scene);
 	}

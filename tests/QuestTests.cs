@@ -12,13 +12,8 @@ public class QuestTests
 
 	static QuestScene Start()
 	{
-		string data = Directory.CreateTempSubdirectory("game").FullName;
-		foreach (string file in Directory.GetFiles(Path.Combine(AppContext.BaseDirectory, "files"))) {
-			File.Copy(file, Path.Combine(data, Path.GetFileName(file)));
-		}
-		File.WriteAllText(Path.Combine(data, "gamedata.xml"), "<GameData userId=\"u\" point=\"0\" cageId=\"0\" floorId=\"0\" treeId=\"0\" questStates=\"" + STATES + "\" guideBookMenuStates=\"NEW\"/>");
 		QuestScene scene = new QuestScene();
-		Game.Start(data, scene);
+		Game.StartWithFiles(scene, "<GameData userId=\"u\" point=\"0\" cageId=\"0\" floorId=\"0\" treeId=\"0\" questStates=\"" + STATES + "\" guideBookMenuStates=\"NEW\"/>");
 		Assert.True(Game.Until(() => Game.State(scene) == "MAIN"));
 		return scene;
 	}

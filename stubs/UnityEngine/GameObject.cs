@@ -208,15 +208,6 @@ namespace UnityEngine
 			}
 		}
 
-		public int childCount {
-			get {return children.Count;}
-		}
-
-		public Transform GetChild(int index)
-		{
-			return children[index];
-		}
-
 		//"A/B"のパスで子を探す。stubでは無い子を作る
 		public Transform Find(string name)
 		{

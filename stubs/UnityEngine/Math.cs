@@ -19,7 +19,6 @@ namespace UnityEngine
 		public static Color white { get {return new Color(1.0f, 1.0f, 1.0f);} }
 		public static Color black { get {return new Color(0.0f, 0.0f, 0.0f);} }
 		public static Color gray { get {return new Color(0.5f, 0.5f, 0.5f);} }
-		public static Color clear { get {return new Color(0.0f, 0.0f, 0.0f, 0.0f);} }
 
 		public override string ToString()
 		{
@@ -50,7 +49,6 @@ namespace UnityEngine
 		}
 
 		public static Vector3 zero { get {return new Vector3(0.0f, 0.0f, 0.0f);} }
-		public static Vector3 one { get {return new Vector3(1.0f, 1.0f, 1.0f);} }
 
 		public static Vector3 operator +(Vector3 a, Vector3 b)
 		{
@@ -60,16 +58,6 @@ namespace UnityEngine
 		public static Vector3 operator -(Vector3 a, Vector3 b)
 		{
 			return new Vector3(a.x - b.x, a.y - b.y, a.z - b.z);
-		}
-
-		public static Vector3 operator *(Vector3 a, float d)
-		{
-			return new Vector3(a.x * d, a.y * d, a.z * d);
-		}
-
-		public static Vector3 operator /(Vector3 a, float d)
-		{
-			return new Vector3(a.x / d, a.y / d, a.z / d);
 		}
 	}
 
@@ -127,11 +115,6 @@ namespace UnityEngine
 		public static float Clamp01(float value)
 		{
 			return Clamp(value, 0.0f, 1.0f);
-		}
-
-		public static float Lerp(float a, float b, float t)
-		{
-			return a + (b - a) * Clamp01(t);
 		}
 	}
 }

@@ -174,14 +174,6 @@ namespace UnityEngine
 			return StartCoroutine((IEnumerator)Host.Invoke(this, Host.Method(GetType(), methodName), value));
 		}
 
-		public void StopAllCoroutines()
-		{
-			foreach (Coroutine coroutine in Host.coroutines) {
-				if (coroutine.owner == this) {
-					coroutine.done = true;
-				}
-			}
-		}
 	}
 
 	/// <summary>

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net.Http;
-using System.Text;
 using System.Threading.Tasks;
 
 namespace UnityEngine
@@ -29,11 +28,6 @@ namespace UnityEngine
 			Console.WriteLine(message);
 		}
 
-		public static void LogWarning(object message)
-		{
-			Console.WriteLine("Warning: " + message);
-		}
-
 		public static void LogError(object message)
 		{
 			Console.WriteLine("Error: " + message);
@@ -51,10 +45,6 @@ namespace UnityEngine
 			get {return Path.GetFullPath(Environment.GetEnvironmentVariable("PLAYER_DATA_DIR") ?? "PlayerData");}
 		}
 
-		public static string temporaryCachePath {
-			get {return persistentDataPath + "/Caches";}
-		}
-
 		public static void Quit()
 		{
 			Host.quit = true;
@@ -67,26 +57,24 @@ namespace UnityEngine
 	}
 
 	/// <summary>
-	/// データフォルダのPlayerPrefs.txtに1行1つ "int key=1" / "string key=text" で持つ
+	/// データフォルダのPlayerPrefs.txtに1行1つ "key=1" で持つ
 	/// </summary>
 	public static class PlayerPrefs
 	{
-		private static Dictionary<string, object> values;
+		private static Dictionary<string, int> values;
 
 		private static string FilePath {
 			get {return Path.Combine(Application.persistentDataPath, "PlayerPrefs.txt");}
 		}
 
-		private static Dictionary<string, object> Values {
+		private static Dictionary<string, int> Values {
 			get {
 				if (values == null) {
-					values = new Dictionary<string, object>();
+					values = new Dictionary<string, int>();
 					if (File.Exists(FilePath)) {
 						foreach (string line in File.ReadAllLines(FilePath)) {
-							int space = line.IndexOf(' ');
-							int equal = line.IndexOf('=');
-							string value = line.Substring(equal + 1);
-							values[line.Substring(space + 1, equal - space - 1)] = line.StartsWith("int ") ? (object)int.Parse(value) : value;
+							int equal = line.LastIndexOf('=');
+							values[line.Substring(0, equal)] = int.Parse(line.Substring(equal + 1));
 						}
 					}
 				}
@@ -101,7 +89,7 @@ namespace UnityEngine
 
 		public static int GetInt(string key, int defaultValue = 0)
 		{
-			return Values.TryGetValue(key, out object value) && value is int i ? i : defaultValue;
+			return Values.TryGetValue(key, out int value) ? value : defaultValue;
 		}
 
 		public static void SetInt(string key, int value)
@@ -110,32 +98,10 @@ namespace UnityEngine
 			Save();
 		}
 
-		public static string GetString(string key, string defaultValue = "")
-		{
-			return Values.TryGetValue(key, out object value) && value is string s ? s : defaultValue;
-		}
-
-		public static void SetString(string key, string value)
-		{
-			Values[key] = value;
-			Save();
-		}
-
-		public static bool HasKey(string key)
-		{
-			return Values.ContainsKey(key);
-		}
-
-		public static void DeleteKey(string key)
-		{
-			Values.Remove(key);
-			Save();
-		}
-
 		public static void Save()
 		{
 			Directory.CreateDirectory(Application.persistentDataPath);
-			File.WriteAllLines(FilePath, Values.Select(p => (p.Value is int ? "int " : "string ") + p.Key + "=" + p.Value));
+			File.WriteAllLines(FilePath, Values.Select(p => p.Key + "=" + p.Value));
 		}
 	}
 
@@ -226,10 +192,6 @@ namespace UnityEngine
 
 		public byte[] bytes {
 			get {return _bytes;}
-		}
-
-		public string text {
-			get {return Encoding.UTF8.GetString(_bytes);}
 		}
 
 		public Texture2D texture {
