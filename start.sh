@@ -6,7 +6,7 @@
 root=$(dirname "$0")
 bin=bin/Debug/net10.0
 if [ ! -f "$root/stubs/Player/$bin/Player.dll" ] || [ ! -f "$root/stubs/GameServer/$bin/GameServer.dll" ]; then
-	out=$(dotnet build "$root/Game.sln" -v q -nologo 2>&1) || { echo "$out" >&2; exit 1; }
+	out=$(dotnet build "$root/Game.slnx" -v q -nologo 2>&1) || { echo "$out" >&2; exit 1; }
 fi
 
 port=${SERVER_PORT:-$(python3 -c 'import socket; s = socket.socket(); s.bind(("127.0.0.1", 0)); print(s.getsockname()[1])' 2>/dev/null || echo 18080)}
