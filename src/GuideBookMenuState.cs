@@ -7,6 +7,4 @@ public enum GuideBookMenuState
 	NONE,
 	//開放されたが未読
 	NEW,
-	//開いたことがある
-	OPENED,
 }

@@ -3,8 +3,6 @@ namespace UnityEngine
 {
 	public class Renderer : Component
 	{
-		public bool enabled = true;
-
 		internal Material _material;
 		public Material material {
 			get {return _material ?? (_material = new Material(null));}
@@ -21,7 +19,6 @@ namespace UnityEngine
 		private Mesh _mesh;
 		public Mesh mesh {
 			get {return _mesh ?? (_mesh = new Mesh());}
-			set {_mesh = value;}
 		}
 	}
 
@@ -52,18 +49,15 @@ namespace UnityEngine
 	{
 	}
 
-	//画像は解釈せず、バイト列を持つだけ
+	//画像は解釈しない
 	public class Texture2D : Texture
 	{
-		internal byte[] bytes;
-
 		public Texture2D(int width, int height)
 		{
 		}
 
 		public bool LoadImage(byte[] data)
 		{
-			bytes = data;
 			return true;
 		}
 	}
@@ -105,7 +99,7 @@ namespace UnityEngine
 
 		public Ray ScreenPointToRay(Vector3 position)
 		{
-			return new Ray(position, new Vector3(0.0f, 0.0f, 1.0f));
+			return new Ray();
 		}
 	}
 

@@ -247,10 +247,5 @@ namespace UnityEngine
 		{
 			position += new Vector3(x, y, z);
 		}
-
-		public void Translate(Vector3 translation)
-		{
-			position += translation;
-		}
 	}
 }

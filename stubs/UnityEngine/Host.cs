@@ -34,7 +34,6 @@ namespace UnityEngine
 		public static void Step()
 		{
 			Time.frameCount++;
-			Time.time += Time.deltaTime;
 			if (pendingDown) {
 				down = held = true;
 			}
@@ -188,7 +187,6 @@ namespace UnityEngine
 			messages.Clear();
 			Resources.prefabs.Clear();
 			PlayerPrefs.Reload();
-			Time.time = 0.0f;
 			Time.frameCount = 0;
 			AudioListener.volume = 1.0f;
 			touchTarget = null;

@@ -63,13 +63,6 @@ namespace UnityEngine
 
 	public struct Ray
 	{
-		public Vector3 origin, direction;
-
-		public Ray(Vector3 origin, Vector3 direction)
-		{
-			this.origin = origin;
-			this.direction = direction;
-		}
 	}
 
 	public struct RaycastHit
@@ -79,14 +72,8 @@ namespace UnityEngine
 
 	public struct Rect
 	{
-		public float x, y, width, height;
-
 		public Rect(float x, float y, float width, float height)
 		{
-			this.x = x;
-			this.y = y;
-			this.width = width;
-			this.height = height;
 		}
 	}
 

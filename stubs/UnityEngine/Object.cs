@@ -128,11 +128,6 @@ namespace UnityEngine
 		{
 			return gameObject.GetComponentsInChildren<T>(includeInactive);
 		}
-
-		public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-		{
-			gameObject.SendMessage(methodName, value, options);
-		}
 	}
 
 	public class Behaviour : Component

@@ -17,7 +17,6 @@ namespace UnityEngine
 	public static class Time
 	{
 		public static float deltaTime { get {return 1.0f / 30.0f;} }
-		public static float time { get; internal set; }
 		public static int frameCount { get; internal set; }
 	}
 
@@ -220,12 +219,10 @@ namespace UnityEngine
 	public class TextAsset : Object
 	{
 		public string text { get; private set; }
-		public byte[] bytes { get; private set; }
 
 		internal TextAsset(string path)
 		{
 			text = File.ReadAllText(path);
-			bytes = File.ReadAllBytes(path);
 		}
 	}
 
