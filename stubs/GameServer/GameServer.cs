@@ -1,8 +1,8 @@
 // Stands in for the game's server: the servlet that answers the game's framed requests (resource files, a new
 // user id, KPI) and the web server that the game fetches plain files from.
-//   GameServer PORT [--files DIR] [--maintenance MESSAGE]
+//   GameServer PORT [--maintenance MESSAGE]
 // It listens on 127.0.0.1. The game's server address stays as written: its requests arrive through http_proxy in
-// absolute form (any host, any path). Files come from DIR (default: "files" beside the executable). --maintenance answers every request
+// absolute form (any host, any path). Files come from "files" beside the executable. --maintenance answers every request
 // as under maintenance with MESSAGE (lines split at a newline or a literal \n). One line is printed per request.
 using System;
 using System.IO;
@@ -29,9 +29,7 @@ public static class GameServer
 	public static void Main(string[] args)
 	{
 		for (int i = 1; i + 1 < args.Length; i += 2) {
-			if (args[i] == "--files") {
-				filesDir = args[i + 1];
-			} else if (args[i] == "--maintenance") {
+			if (args[i] == "--maintenance") {
 				maintenance = args[i + 1];
 			}
 		}
