@@ -10,7 +10,6 @@ public class MainScene : AbstractScene
 	{
 		INIT,
 		FADE_OPEN,
-		MAIN_INIT,
 		MAIN,
 		CHANGE_SCENE_INIT,
 		CHANGE_SCENE
@@ -95,15 +94,10 @@ public class MainScene : AbstractScene
 				sceneFade.Open(true);
 				EnqueueWait(sceneFade);
 
-				SetNextState(State.MAIN_INIT);
+				SetNextState(State.MAIN);
 			}
 		}
 		break;
-		case State.MAIN_INIT:
-		{
-			SetNextState(State.MAIN);
-		}
-		goto case State.MAIN;
 		case State.MAIN:
 		{
 			if(nextScene != null)

@@ -122,7 +122,7 @@ public static class Program
 	/// <summary>
 	/// コマンドを1つ実行する
 	/// </summary>
-	public static void Run(string command)
+	private static void Run(string command)
 	{
 		string[] words = command.Split(' ', 2, StringSplitOptions.RemoveEmptyEntries);
 		if (words.Length == 0) {

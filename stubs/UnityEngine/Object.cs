@@ -168,11 +168,10 @@ namespace UnityEngine
 		{
 			return StartCoroutine((IEnumerator)Host.Invoke(this, Host.Method(GetType(), methodName), value));
 		}
-
 	}
 
 	/// <summary>
-	/// 実行中のコルーチン。yield return null は次のフレーム、WWW / AsyncOperation / Coroutine は終わるまで待つ
+	/// 実行中のコルーチン。yield return null は次のフレーム、WWW / AsyncOperation は終わるまで待つ
 	/// </summary>
 	public sealed class Coroutine
 	{
@@ -189,7 +188,7 @@ namespace UnityEngine
 
 		internal void Step()
 		{
-			if (done || wait is WWW w && !w.isDone || wait is AsyncOperation a && !a.isDone || wait is Coroutine c && !c.done) {
+			if (done || wait is WWW w && !w.isDone || wait is AsyncOperation a && !a.isDone) {
 				return;
 			}
 			try {
