@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using System.Xml;
 
 public class CageInfo
@@ -94,6 +95,6 @@ public class CageInfo
 		oyajiPositionInfo = oyajiPositionMaster[oyajiPositionId];
 		_itemSlotSize = int.Parse(node.Attributes[ATTRIBUTE_ITEM_SLOT_SIZE].Value);
 		_nightEffectId = int.Parse(node.Attributes[ATTRIBUTE_NIGHT_EFFECT_ID].Value);
-		_offsetY = float.Parse(node.Attributes[ATTRIBUTE_OFFSET_Y].Value);
+		_offsetY = float.Parse(node.Attributes[ATTRIBUTE_OFFSET_Y].Value, CultureInfo.InvariantCulture);
 	}
 }

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Xml;
 
 /// <summary>
@@ -50,8 +51,8 @@ public class NewPackageInfo
 	public NewPackageInfo(XmlNode node)
 	{
 		releaseDate = DateTime.Parse(node.Attributes[ATTRIBUTE_RELEASE_DATE].Value);
-		_characterSize = float.Parse(node.Attributes[ATTRIBUTE_CHARACTER_SIZE].Value);
-		_lineSpace = float.Parse(node.Attributes[ATTRIBUTE_LINE_SPACE].Value);
+		_characterSize = float.Parse(node.Attributes[ATTRIBUTE_CHARACTER_SIZE].Value, CultureInfo.InvariantCulture);
+		_lineSpace = float.Parse(node.Attributes[ATTRIBUTE_LINE_SPACE].Value, CultureInfo.InvariantCulture);
 
 		XmlNodeList lines = node.SelectNodes(TAG_DESCRIPTION);
 		descriptions = new string[lines.Count];
