@@ -139,7 +139,6 @@ public class NetworkManager : MonoBehaviour, INetworkClient
 			} else {
 				dout.WriteInt(0);
 			}
-			SaveQuestState();
 			break;
 		}
 	}
@@ -319,6 +318,10 @@ public class NetworkManager : MonoBehaviour, INetworkClient
 		
 		WWW www = new WWW(url, data);
 		yield return www;
+		//送れたときだけ、次回の比較の基準にする
+		if (www.error == null) {
+			SaveQuestState();
+		}
 		www.Dispose();
 	}
 	
