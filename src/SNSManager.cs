@@ -88,7 +88,7 @@ public class SNSManager : MonoBehaviour
 	{
 		if (result != null) {
 			IDictionary dict = result as IDictionary;
-			if (dict.Contains("errors")) {
+			if (dict != null && dict.Contains("errors")) {
 				_state = State.ERROR;
 			} else {
 				_state = State.LOGIN_SUCCESSED;
