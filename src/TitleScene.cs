@@ -228,8 +228,8 @@ public class TitleScene : AbstractScene
 		StackAutoRelease(_gamefeatButton);
 		
 		// The info is split on commas. Only a first field of "0" loads the image from the second
-		// field and adds the promotion buttons. Any other value still shows a button, but with no
-		// downloaded texture.
+		// field and adds the promotion buttons. Any other value, or an image that fails to load, still
+		// shows a button, but with no downloaded texture.
 		string[] _info = StringConst.AP_WALL_IMG_INFO.Split(new char[]{ "," [0]});
 		
 		if( _info [0] == "0" )
@@ -240,19 +240,23 @@ public class TitleScene : AbstractScene
 				yield return null;
 			}
 		
-			GameObject _obj = _gamefeatButton.transform.Find("Transform/Button").gameObject;
-			MeshFilter _meshFilter = _obj.GetComponent<MeshFilter>();
-			Vector2[] _newUV = new Vector2[4];
-			_newUV[0] = new Vector2(0.0f, 0.0f);
-			_newUV[1] = new Vector2(0.0f, 1.0f);
-			_newUV[2] = new Vector2(1.0f, 0.0f);
-			_newUV[3] = new Vector2(1.0f, 1.0f);
-			_meshFilter.mesh.uv = _newUV;
-			MeshRenderer _meshRenderer = _obj.GetComponent<MeshRenderer> ();
-			Material _material = new Material (Shader.Find("Transparent/Diffuse"));
-			_material.mainTexture = _www.texture;
-			_meshRenderer.material = _material;
-			createPromotionResource();
+			if( _www.error == null )
+			{
+				GameObject _obj = _gamefeatButton.transform.Find("Transform/Button").gameObject;
+				MeshFilter _meshFilter = _obj.GetComponent<MeshFilter>();
+				Vector2[] _newUV = new Vector2[4];
+				_newUV[0] = new Vector2(0.0f, 0.0f);
+				_newUV[1] = new Vector2(0.0f, 1.0f);
+				_newUV[2] = new Vector2(1.0f, 0.0f);
+				_newUV[3] = new Vector2(1.0f, 1.0f);
+				_meshFilter.mesh.uv = _newUV;
+				MeshRenderer _meshRenderer = _obj.GetComponent<MeshRenderer> ();
+				Material _material = new Material (Shader.Find("Transparent/Diffuse"));
+				_material.mainTexture = _www.texture;
+				_meshRenderer.material = _material;
+				createPromotionResource();
+			}
+			_www.Dispose();
 		}
 
 		_gamefeatButton.id = (int)Button.GAMEFEAT;
