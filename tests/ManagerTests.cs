@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
+using System.Xml;
 using UnityEngine;
 using Xunit;
 
@@ -181,14 +183,14 @@ public class ManagerTests
 		Assert.Equal(("木の檻", 500, 3, 1), (cage.name, cage.price, cage.floorSize, cage.treeSize));
 
 		// A device whose locale writes a decimal comma still reads the master data's decimal point.
-		System.Xml.XmlDocument document = new System.Xml.XmlDocument();
+		XmlDocument document = new XmlDocument();
 		document.LoadXml("<CageInfo id='2' name='n' price='0' positionId='0' itemSlotSize='3' nightEffectId='0' offsetY='2.5'/>");
-		System.Globalization.CultureInfo culture = System.Globalization.CultureInfo.CurrentCulture;
-		System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+		CultureInfo culture = CultureInfo.CurrentCulture;
+		CultureInfo.CurrentCulture = new CultureInfo("de-DE");
 		try {
 			Assert.Equal(2.5f, new CageInfo(new Dictionary<int, OyajiPositionInfo> { [0] = null }, document.DocumentElement).offsetY);
 		} finally {
-			System.Globalization.CultureInfo.CurrentCulture = culture;
+			CultureInfo.CurrentCulture = culture;
 		}
 	}
 }
