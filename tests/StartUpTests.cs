@@ -31,7 +31,7 @@ public class StartUpTests
 		string userId = Game.Find<DataManager>().gameData.userId;
 		Assert.NotEqual(string.Empty, userId);
 		Assert.Contains("userId=\"" + userId, File.ReadAllText(Path.Combine(data, "gamedata.xml")));
-		Assert.Contains("KPI user '" + userId, server.Output);
+		Assert.True(Game.Until(() => server.Output.Contains("KPI user '" + userId)));
 	}
 
 	[Fact]
@@ -46,6 +46,7 @@ public class StartUpTests
 		Assert.True(Game.Until(() => Game.Top is TitleScene));
 		Assert.Equal(File.ReadAllBytes(Placeholder), File.ReadAllBytes(Path.Combine(data, "Oyaji_4")));
 		Assert.Equal(File.ReadAllBytes(Placeholder), File.ReadAllBytes(Path.Combine(data, "cage_00.img")));
+		Assert.True(Game.Until(() => server.Output.Split("KPI user").Length == 3));
 		Assert.Contains("cmd 102011", server.Output.Split('\n').Single(line => line.Contains(" Oyaji_4.bin") && line.Contains("102011")));
 		Assert.Contains(server.Output.Split('\n'), line => line.Contains("cmd 102011") && line.Contains(" cage_00.img"));
 	}
@@ -67,7 +68,7 @@ public class StartUpTests
 			Game.Tap("YesButton(Clone)");
 			Assert.True(Game.Until(() => Game.Top is TitleScene));
 			Assert.True(File.Exists(Path.Combine(data, "Oyaji_4")));
-			Assert.Contains(" Oyaji_4.bin", server.Output);
+			Assert.True(Game.Until(() => server.Output.Contains(" Oyaji_4.bin")));
 		}
 
 		Game.Start();
@@ -95,10 +96,13 @@ public class StartUpTests
 		using Server server = new Server();
 		string data = Game.Start();
 		Assert.True(Game.Until(() => Game.Top is TitleScene));
+		string temp = Path.Combine(data, "kpitemp");
+		Assert.True(Game.Until(() => File.Exists(temp)));
 		string file = Path.Combine(data, "gamedata.xml");
 		File.WriteAllText(file, File.ReadAllText(file).Replace("questStates=\"\"", "questStates=\"0,0,0,1\""));
 		Game.Start(data);
 		Assert.True(Game.Until(() => Game.Top is TitleScene));
+		Assert.True(Game.Until(() => File.ReadAllBytes(temp)[12] == 1));
 		Host.Pause(true);
 		Host.Pause(false);
 		Assert.True(Game.Until(() => server.Output.Split("KPI").Length == 4));
