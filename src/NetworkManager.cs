@@ -371,12 +371,12 @@ public class NetworkManager : MonoBehaviour, INetworkClient
 						break;
 					case (int)ErrorTag.E.MAINTENANCE:
 						int messageCount = din.ReadInt();
-						List<string>  kaneLi = new List<string>();
+						List<string> messageList = new List<string>();
 						for (int j = 0; j < messageCount; j++) {
 							string message = din.ReadUTF8();
-							kaneLi.Add(message);
+							messageList.Add(message);
 						}
-						messages = kaneLi.ToArray();
+						messages = messageList.ToArray();
 						_state = State.MAINTENANCE;
 						return false;
 					case (int)ErrorTag.E.MESSAGE:
