@@ -246,10 +246,10 @@ public class InitScene : AbstractScene, INetworkClient
 			if( isErrorDownload )
 			{
 				// ダウンロード(エラー時用)
-				networkManager.ConnectStart( 102011 );
+				networkManager.ConnectStart( ServletConst.REQCMD_ERROR_RESOURCE );
 			} else {
 				// ダウンロード
-				networkManager.ConnectStart( 102010 );
+				networkManager.ConnectStart( ServletConst.REQCMD_RESOURCE );
 			}
 			SetNextState( State.DOWNLOAD_OYAJI_RESOURCE );
 			break;
@@ -422,10 +422,10 @@ public class InitScene : AbstractScene, INetworkClient
 			if( isErrorDownload )
 			{
 				// ダウンロード(エラー時用)
-				networkManager.ConnectStart( 102011 );
+				networkManager.ConnectStart( ServletConst.REQCMD_ERROR_RESOURCE );
 			} else {
 				// ダウンロード
-				networkManager.ConnectStart( 102010 );
+				networkManager.ConnectStart( ServletConst.REQCMD_RESOURCE );
 			}
 			SetNextState( State.DOWNLOAD_RESOURCE );
 			break;
@@ -561,7 +561,7 @@ public class InitScene : AbstractScene, INetworkClient
 			break;
 		case State.REQUEST_NEW_USER_ID_INIT:
 			networkManager.StartNetworkAnime();
-			networkManager.ConnectStart( 105010 );
+			networkManager.ConnectStart( ServletConst.REQCMD_CREATE_USER_ID );
 			SetNextState( State.REQUEST_NEW_USER_ID );
 			break;
 		case State.REQUEST_NEW_USER_ID:
@@ -612,8 +612,8 @@ public class InitScene : AbstractScene, INetworkClient
 	{
 		switch( requestCommand )
 		{
-		case 102010:
-		case 102011:
+		case ServletConst.REQCMD_RESOURCE:
+		case ServletConst.REQCMD_ERROR_RESOURCE:
 			dout.WriteUTF8( currentDownloadFile.fileName, true );
 			break;
 		}
@@ -623,8 +623,8 @@ public class InitScene : AbstractScene, INetworkClient
 	{
 		switch( responseTag )
 		{
-		case 202010:
-		case 202011:
+		case ServletConst.RESTAG_RESOURCE:
+		case ServletConst.RESTAG_ERROR_RESOURCE:
 			int byteLength = din.ReadInt( true );
 			byte[] bytes = din.ReadBytes( byteLength );
 
@@ -641,7 +641,7 @@ public class InitScene : AbstractScene, INetworkClient
 			}
 
 			return true;
-		case 205010:
+		case ServletConst.RESTAG_CREATE_USER_ID:
 			string userId = din.ReadUTF8( true );
 			gameData.userId = userId;
 			return true;
