@@ -30,7 +30,7 @@ public class GameData
 	private const string ATTRIBUTE_GUIDE_BOOK_MENU_STATES = "guideBookMenuStates";
 
 	//クエストの状態の数
-	private const int QUEST_STATE_SIZE = 1500;
+	public const int QUEST_STATE_SIZE = 1500;
 
 	//ユーザーID(未取得は空文字)
 	private string _userId = string.Empty;

@@ -70,7 +70,7 @@ public class NetworkManager : MonoBehaviour, INetworkClient
 	// Use this for initialization
 	void Awake()
 	{
-		url = "http://game-server.example/servlet";
+		url = ServletConst.SERVLET;
 		_state = State.IDLE;
 		transactionId = string.Empty;
 	}
@@ -336,12 +336,12 @@ public class NetworkManager : MonoBehaviour, INetworkClient
 		using (MemoryStream ms = new MemoryStream()) {
 			DataOutputStream dout = new DataOutputStream(ms);
 			try {
-				dout.WriteInt(6);
-				dout.WriteUTF8("utf-8");
+				dout.WriteInt(ServletConst.PROTOCOL_VERSION);
+				dout.WriteUTF8(ServletConst.ENCODE);
 				dout.WriteInt(1);
                 dout.WriteInt(10);
-				dout.WriteUTF8("ja");
-				dout.WriteUTF8("iOS");
+				dout.WriteUTF8(ServletConst.LANGUAGE_CODE);
+				dout.WriteUTF8(ServletConst.OS_IOS);
 				dout.WriteInt(requestCommand);
 				dout.WriteUTF8(transactionId);
 				client.Write(requestCommand, dout);
@@ -412,7 +412,7 @@ public class NetworkManager : MonoBehaviour, INetworkClient
 	{
 		using (BinaryWriter bw = new BinaryWriter(File.OpenWrite(Utils.GetDataPath(true) + "/" + KPI_TEMP))) {
 			try {
-				for (int i = 0; i < 1500; i++) {
+				for (int i = 0; i < GameData.QUEST_STATE_SIZE; i++) {
 					bw.Write(dataManager.gameData.GetQuestState(i));
 				}
 			} catch (Exception e) {
@@ -427,7 +427,7 @@ public class NetworkManager : MonoBehaviour, INetworkClient
 	/// <returns>The quest state.</returns>
 	public int[] LoadQuestState()
 	{
-		int[] state = new int[1500];//クエストの状態
+		int[] state = new int[GameData.QUEST_STATE_SIZE];//クエストの状態
 		using (BinaryReader br = new BinaryReader(File.OpenRead(Utils.GetDataPath(true) + "/" + KPI_TEMP))) {
 			try {
 				for (int i = 0; i < state.Length; i++) {
