@@ -172,7 +172,7 @@ public class QuestScene : AbstractScene
 		// The scissor rect is in normalized viewport units. The scale is the screen height in game
 		// units at the game's fixed width, so dividing by it turns game-space lengths into
 		// fractions of the viewport.
-		float scale = (float)Screen.height / (float)Screen.width * gameScreen.width;
+		float scale = (float)Screen.height / Screen.width * gameScreen.width;
 		float x = SCISSOR_X / scale;
 		// The viewport y counts up from the bottom. It is the screen height less the distance from
 		// the top of the screen to the bottom of the scissor area, measured in game units.
