@@ -183,7 +183,6 @@ public class TitleScene : AbstractScene
 		_newUV[2] = new Vector2(0.0f, 0.0f);
 		_newUV[3] = new Vector2(1.0f, 0.0f);
 		_meshFilter.mesh.uv = _newUV;
-		MeshRenderer _meshRenderer = _obj.GetComponent<MeshRenderer> ();
 		_gamefeatButton.id = (int)Button.GAMEFEAT;
 		_gamefeatButton.RegisterEventHandler(new ButtonObject.EventHandler(ButtonEventHandler));
 		_gamefeatButton.transform.Translate(GAME_FEAT_BUTTON_POSITION_X, GAME_FEAT_BUTTON_POSITION_Y, 0.0f);
@@ -230,7 +229,7 @@ public class TitleScene : AbstractScene
 		// The info is split on commas. Only a first field of "0" loads the image from the second
 		// field and adds the promotion buttons. Any other value, or an image that fails to load, still
 		// shows a button, but with no downloaded texture.
-		string[] _info = StringConst.AP_WALL_IMG_INFO.Split(new char[]{ "," [0]});
+		string[] _info = StringConst.AP_WALL_IMG_INFO.Split(',');
 		
 		if( _info [0] == "0" )
 		{
