@@ -30,8 +30,6 @@ public class GuideBookTestScene : AbstractScene
 		backgroundColor = Camera.main.backgroundColor;
 		Camera.main.backgroundColor = Color.gray;
 
-        GuideBookDialog guideBookDialog;
-
 		guideBookDialog = Utils.InstantiatePrefabComponent<GuideBookDialog>("Commons/GuideBookDialog", "Layers/Layer4");
 		guideBookDialog.SetInfo(dataManager, id, dataManager.GetGuideBookId(id), true);
         StackAutoRelease(guideBookDialog);
